@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 
 namespace SilverlightApplication1
