@@ -32,17 +32,6 @@ namespace Tests
             }
         }
 
-        private static XapExplorerApplicationBase Mount(XapExplorerApplicationBase control, string appName, double left, ObservableCollection<string> channel, Dictionary<string, string> environment)
-        {
-            control.Width = 400;
-            control.Height = 300;
-            Canvas.SetLeft(control, left);
-            control.Resources.Add(Channel, channel);
-            control.Resources.Add(Environment, environment);
-            control.Resources.Add(AppName, appName);
-            return control;
-        }
-
         private static string Send(ObservableCollection<string> channel, CommandTypeEnum type, string target)
         {
             string json = new Command() { CommandType = type, TargetApplicationName = target }.ToJson();
@@ -51,15 +40,13 @@ namespace Tests
         }
 
         [Fact]
-        public void ControlsJoinTheChannelAndControl1sClickReachesControl2()
+        public void PortalsControlsJoinTheChannelAndControl1sClickReachesControl2()
         {
-            ObservableCollection<string> channel = new ObservableCollection<string>();
-            Dictionary<string, string> environment = new Dictionary<string, string>() { { "testVal", "hodnota" } };
-            Canvas portal = new Canvas();
-            portal.Children.Add(Mount(new Control1(), "Aplikace kolecko", 0, channel, environment));
-            portal.Children.Add(Mount(new Control2(), "Aplikace obdelnicek", 400, channel, environment));
+            Portal.App portal = new Portal.App();
             using (Page page = new Page(portal))
             {
+                Control1 control1 = (Control1)((Canvas)portal.RootVisual).Children[0];
+                ObservableCollection<string> channel = (ObservableCollection<string>)control1.Resources[Channel];
                 Assert.Equal(2, channel.Count(json => Command.Parse(json).CommandType == CommandTypeEnum.ActivateCommunication));
                 Assert.Contains("TextBlock #tblk 400,0 400x300 \"control2_sizeChangedTrue\"", page.View);
 
@@ -68,10 +55,10 @@ namespace Tests
                 Assert.Equal(CommandTypeEnum.ZmenaLhc, sent.CommandType);
                 Assert.Equal(111000, Jprl.Parse(sent.CommandParameter).LhcKod);
                 Assert.Contains("TextBlock #tblk 400,0 400x300 \"" + channel.Last() + "\"", page.View);
-                Assert.Contains("TextBlock #tblk 0,0 400x300 \"hodnota\"", page.View);
+                Assert.Contains("TextBlock #tblk 0,0 400x300 \"hodnota z portalu\"", page.View);
 
                 Plugin.MouseDown(600, 150);
-                Assert.Contains("TextBlock #tblk 400,0 400x300 \"hodnota\"", page.View);
+                Assert.Contains("TextBlock #tblk 400,0 400x300 \"hodnota z portalu\"", page.View);
             }
         }
 

@@ -17,6 +17,7 @@ namespace SilverlightApplication1
         public static void loadXap(string Address,UriKind u)
         {
             WebClient mClient = new WebClient();
+            mClient.BaseAddress = Application.Current.Host.Source.AbsoluteUri;
             mClient.OpenReadCompleted+=new OpenReadCompletedEventHandler(xapLoad_OpenReadCompleted);
             mClient.OpenReadAsync(new System.Uri(Address, u));
 
