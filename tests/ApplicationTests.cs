@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
-using Silverlight.Hosting;
 using SilverlightApplication1;
 using Xunit;
 
@@ -48,17 +47,15 @@ namespace Tests
                 Control1 control1 = (Control1)((Canvas)portal.RootVisual).Children[0];
                 ObservableCollection<string> channel = (ObservableCollection<string>)control1.Resources[Channel];
                 Assert.Equal(2, channel.Count(json => Command.Parse(json).CommandType == CommandTypeEnum.ActivateCommunication));
-                Assert.Contains("TextBlock #tblk 400,0 400x300 \"control2_sizeChangedTrue\"", page.View);
+                Assert.Contains("TextBlock #tblk 400,0 400x300 \"control2_sizeChangedTrue\"", page.Input("show"));
 
-                Page.Click(200, 150);
+                string view = page.Input("down 200 150\nup 200 150\nshow");
                 Command sent = Command.Parse(channel.Last());
                 Assert.Equal(CommandTypeEnum.ZmenaLhc, sent.CommandType);
                 Assert.Equal(111000, Jprl.Parse(sent.CommandParameter).LhcKod);
-                Assert.Contains("TextBlock #tblk 400,0 400x300 \"" + channel.Last() + "\"", page.View);
-                Assert.Contains("TextBlock #tblk 0,0 400x300 \"hodnota z portalu\"", page.View);
-
-                Plugin.MouseDown(600, 150);
-                Assert.Contains("TextBlock #tblk 400,0 400x300 \"hodnota z portalu\"", page.View);
+                Assert.Contains("TextBlock #tblk 400,0 400x300 \"" + channel.Last() + "\"", view);
+                Assert.Contains("TextBlock #tblk 0,0 400x300 \"hodnota z portalu\"", view);
+                Assert.Contains("TextBlock #tblk 400,0 400x300 \"hodnota z portalu\"", page.Input("down 600 150\nshow"));
             }
         }
 
@@ -76,7 +73,7 @@ namespace Tests
                 recorder.Resources.Add(Environment, new Dictionary<string, string>());
                 Assert.Empty(channel);
                 recorder.Width = 200;
-                Plugin.Run();
+                page.Input("");
                 Assert.Equal(CommandTypeEnum.ActivateCommunication, Command.Parse(channel.Single()).CommandType);
 
                 Send(channel, CommandTypeEnum.ZmenaJprl, null);
@@ -113,7 +110,7 @@ namespace Tests
             using (Page page = new Page(app))
             {
                 Assert.IsType<MainPage>(app.RootVisual);
-                Assert.Contains("  Grid #WhiteBackground 0,0 800x600", page.View);
+                Assert.Contains("  Grid #WhiteBackground 0,0 800x600", page.Input("show"));
             }
         }
 

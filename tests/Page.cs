@@ -31,21 +31,19 @@ namespace Tests
             return application;
         }
 
-        public string View
+        /// <summary>
+        /// Hands the lines to the page as the host does, running queued work and layout after
+        /// each; gives what they printed (show).
+        /// </summary>
+        public string Input(string lines)
         {
-            get
+            StringWriter output = new StringWriter();
+            foreach (string line in lines.Split('\n'))
             {
-                StringWriter view = new StringWriter();
-                Plugin.Show(view);
-                return view.ToString();
+                SilverlightHost.Program.Handle(line, output);
+                Plugin.Run();
             }
-        }
-
-        public static void Click(double x, double y)
-        {
-            Plugin.MouseDown(x, y);
-            Plugin.MouseUp(x, y);
-            Plugin.Run();
+            return output.ToString();
         }
 
         public void Dispose()

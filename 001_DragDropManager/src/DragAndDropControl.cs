@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
-using System.Windows.Automation.Peers;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Diagnostics;
 using System.Windows.Input;
 using System.Windows.Browser;

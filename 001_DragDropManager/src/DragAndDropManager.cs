@@ -458,7 +458,7 @@ namespace DragDropManager
                     DragAndDropElement.RemoveElementFromParentPanel();
                     // A StackPanel positions its own children, so the drag transform is cleared
                     // before adding and no drop transform is applied.
-                    bool inheritsFromStackPanel = dropTarget.GetType().InheritsType(typeof(StackPanel));
+                    bool inheritsFromStackPanel = dropTarget is StackPanel;
                     if (inheritsFromStackPanel)
                         DragAndDropElement.RenderTransform = null;
                     dropTarget.Children.Add(DragAndDropElement);

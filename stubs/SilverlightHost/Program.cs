@@ -55,7 +55,7 @@ namespace SilverlightHost
             }
         }
 
-        private static void Handle(string line, TextWriter output)
+        public static void Handle(string line, TextWriter output)
         {
             string[] words = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
