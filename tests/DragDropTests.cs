@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -11,7 +12,8 @@ namespace Tests
 {
     /// <summary>
     /// Drags the library's example page: a palette at 0,0 200x600 (moving, cloning and
-    /// cloningOnce 100x40 at 50,20, 50,80 and 50,140), the surfaces canvas at 200,0, zoom at
+    /// cloningOnce 100x40 at 50,20, 50,80 and 50,140, the DragAndDropControl control at 50,200),
+    /// the surfaces canvas at 200,0, zoom at
     /// 400,0 (zoomed by 2) and stack at 600,0, each 200x300 on the page, and the log below them.
     /// </summary>
     public class DragDropTests
@@ -118,6 +120,67 @@ namespace Tests
                 Assert.Same(transform, element.RenderTransform);
                 Assert.Same(root, element.Parent);
             }
+        }
+
+        [Fact]
+        public void DragAndDropControlDragsWithItsEventsAndStates()
+        {
+            using (Page page = new Page(new DragDropExample.App()))
+            {
+                DragAndDropControl control = (DragAndDropControl)Part("control");
+                List<object> senders = new List<object>();
+                control.DragStarted += delegate(object sender, DragStartedEventArgs e) { senders.Add(sender); };
+                control.SurfaceEnter += delegate(object sender, SurfaceEnterLeaveEventArgs<DragAndDropControl> e) { senders.Add(e.DragAndDropElement); };
+                control.Dropped += delegate(object sender, DroppedEventArgs e) { senders.Add(sender); };
+                Assert.NotNull(control.DragDropManager);
+
+                Assert.Contains("DragAndDropControl #control 50,200 100x40 z=1 [DragStarted]", page.Input("down 100 220\nshow"));
+                Assert.Contains("#control 250,80 100x40 z=1 [MouseOver, DragStarted, SurfaceEnter]", page.Input("move 300 100\nshow"));
+                Assert.Contains("#control 400,60 200x80 z=1 [MouseOver, DragStarted, SurfaceLeave]", page.Input("move 500 100\nshow"));
+                Assert.Contains("    ZoomCanvas #zoom 400,0 200x300\n      DragAndDropControl #control 400,60 200x80 z=0 [MouseOver, Dropped, SurfaceLeave]", page.Input("up 500 100\nshow"));
+                Assert.Equal(new string[] { "control DragStarted", "control Dragging True", "control SurfaceEnter canvas", "zoom.OnDragMouseOver control",
+                    "control Dragging True", "control SurfaceEnter zoom", "zoom.OnElementSurfaceEnter control", "control SurfaceLeave canvas",
+                    "zoom.OnDropping control", "zoom.OnDropped control", "control Dropped True" }, Log());
+                Assert.Equal(new object[] { control, control, control, control }, senders);
+            }
+        }
+
+        [Fact]
+        public void DragAndDropControlCommonStatesFollowThePointerAndIsEnabled()
+        {
+            using (Page page = new Page(new DragDropExample.App()))
+            {
+                Assert.Contains("#control 50,200 100x40 [MouseOver]", page.Input("move 100 220\nshow"));
+                Assert.Contains("#control 50,200 100x40 [Normal]", page.Input("move 100 500\nshow"));
+                ((Control)Part("control")).IsEnabled = false;
+                Assert.Contains("#control 50,200 100x40 [Disabled]", page.Input("move 100 220\nshow"));
+            }
+        }
+
+        [Fact]
+        public void DragAndDropControlClonesItselfAndCloningOnlyOnceEndsCloningOnTheDrop()
+        {
+            using (Page page = new Page(new DragDropExample.App()))
+            {
+                DragAndDropControl control = (DragAndDropControl)Part("control");
+                control.CloningOnlyOnce = true;
+                ClonedEventArgs<DragAndDropControl> cloned = null;
+                control.ClonedDragDropElement += delegate(object sender, ClonedEventArgs<DragAndDropControl> e) { cloned = e; };
+                page.Input("down 100 220\nmove 300 100\nup 300 100");
+                Assert.Same(control, cloned.SourceElement);
+                Assert.Same(Part("palette"), cloned.ClonedElement.Parent);
+                Assert.Equal("Control", ((TextBlock)cloned.ClonedElement.Content).Text);
+                Assert.NotNull(cloned.ClonedElement.DragDropManager);
+                Assert.False(control.CloningEnabled);
+            }
+        }
+
+        [Fact]
+        public void DragAndDropControlOutsideAPageWiresNothing()
+        {
+            DragAndDropControl control = new DragAndDropControl();
+            control.OnApplyTemplate();
+            Assert.Null(control.DragDropManager);
         }
     }
 }

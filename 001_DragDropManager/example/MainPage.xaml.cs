@@ -20,6 +20,7 @@ namespace DragDropExample
             Watch(DragAndDropBuilder.Create(moving, surfaces, DragAndDropMode.Moving, true));
             Watch(DragAndDropBuilder.Create(cloning, surfaces, DragAndDropMode.Cloning, true));
             DragCloningOnce(cloningOnce);
+            Watch(control);
         }
 
         /// <summary>
@@ -41,6 +42,21 @@ namespace DragDropExample
             manager.SurfaceLeave += delegate(object sender, SurfaceEnterLeaveEventArgs<FrameworkElement> e) { Log("SurfaceLeave " + e.Surface.Name); };
             manager.Dropped += delegate(object sender, DroppedEventArgs e) { Log("Dropped " + e.DropSuccessful + " " + (e.Surface == null ? "" : e.Surface.Name)); };
             manager.ClonedDragDropElement += delegate(object sender, ClonedEventArgs<FrameworkElement> e) { Log("Cloned " + e.SourceElement.Name); };
+        }
+
+        /// <summary>
+        /// A DragAndDropControl makes its own manager once laid out, so its surfaces are set
+        /// before that, a clone's when it is cloned.
+        /// </summary>
+        private void Watch(DragAndDropControl control)
+        {
+            control.AllowedDropSurfaces = surfaces;
+            control.DragStarted += delegate(object sender, DragStartedEventArgs e) { Log("control DragStarted"); };
+            control.Dragging += delegate(object sender, DraggingEventArgs e) { Log("control Dragging " + e.TargetIsValid); };
+            control.SurfaceEnter += delegate(object sender, SurfaceEnterLeaveEventArgs<DragAndDropControl> e) { Log("control SurfaceEnter " + e.Surface.Name); };
+            control.SurfaceLeave += delegate(object sender, SurfaceEnterLeaveEventArgs<DragAndDropControl> e) { Log("control SurfaceLeave " + e.Surface.Name); };
+            control.Dropped += delegate(object sender, DroppedEventArgs e) { Log("control Dropped " + e.DropSuccessful); };
+            control.ClonedDragDropElement += delegate(object sender, ClonedEventArgs<DragAndDropControl> e) { Watch(e.ClonedElement); };
         }
 
         private void Log(string line)

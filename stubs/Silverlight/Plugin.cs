@@ -159,12 +159,16 @@ namespace Silverlight.Hosting
             });
         }
 
+        /// <summary>
+        /// MouseEnter and MouseLeave go to the elements that the pointer (or the element holding
+        /// capture) newly has under it or no longer has; then the move bubbles.
+        /// </summary>
         public static void MouseMove(double x, double y)
         {
             Guard(delegate
             {
                 Point point = new Point(x, y);
-                List<UIElement> over = UIElement.Route(HitTest(point));
+                List<UIElement> over = UIElement.Route(Target(point));
                 List<UIElement> left = pointerOver.Except(over).ToList();
                 List<UIElement> entered = over.Except(pointerOver).ToList();
                 pointerOver = over;
