@@ -31,11 +31,9 @@ namespace Tests
             }
         }
 
-        private static string Send(ObservableCollection<string> channel, CommandTypeEnum type, string target)
+        private static void Send(ObservableCollection<string> channel, CommandTypeEnum type, string target)
         {
-            string json = new Command() { CommandType = type, TargetApplicationName = target }.ToJson();
-            channel.Add(json);
-            return json;
+            channel.Add(new Command() { CommandType = type, TargetApplicationName = target }.ToJson());
         }
 
         [Fact]
@@ -71,6 +69,7 @@ namespace Tests
                 ObservableCollection<string> channel = new ObservableCollection<string>();
                 recorder.Resources.Add(Channel, channel);
                 recorder.Resources.Add(Environment, new Dictionary<string, string>());
+                page.Input("");
                 Assert.Empty(channel);
                 recorder.Width = 200;
                 page.Input("");

@@ -167,16 +167,13 @@ namespace System.Windows.Resources
     public class StreamResourceInfo
     {
         private Stream stream;
-        private string contentType;
 
         public StreamResourceInfo(Stream stream, string contentType)
         {
             this.stream = stream;
-            this.contentType = contentType;
         }
 
         public Stream Stream { get { return stream; } }
-        public string ContentType { get { return contentType; } }
     }
 }
 

@@ -70,10 +70,10 @@ namespace System.Windows
             this.bottom = bottom;
         }
 
-        public double Left { get { return left; } set { left = value; } }
-        public double Top { get { return top; } set { top = value; } }
-        public double Right { get { return right; } set { right = value; } }
-        public double Bottom { get { return bottom; } set { bottom = value; } }
+        public double Left { get { return left; } }
+        public double Top { get { return top; } }
+        public double Right { get { return right; } }
+        public double Bottom { get { return bottom; } }
     }
 
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);

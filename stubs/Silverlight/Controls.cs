@@ -22,7 +22,7 @@ namespace System.Windows.Controls
         public event DependencyPropertyChangedEventHandler IsEnabledChanged;
 
         public bool IsEnabled { get { return (bool)GetValue(IsEnabledProperty); } set { SetValue(IsEnabledProperty, value); } }
-        public ControlTemplate Template { get { return (ControlTemplate)GetValue(TemplateProperty); } set { SetValue(TemplateProperty, value); } }
+        public ControlTemplate Template { get { return (ControlTemplate)GetValue(TemplateProperty); } }
         protected object DefaultStyleKey { get { return defaultStyleKey; } set { defaultStyleKey = value; } }
 
         /// <summary>

@@ -34,18 +34,15 @@ namespace System.Windows
 
     public class DependencyPropertyChangedEventArgs : EventArgs
     {
-        private DependencyProperty property;
         private object oldValue;
         private object newValue;
 
-        internal DependencyPropertyChangedEventArgs(DependencyProperty property, object oldValue, object newValue)
+        internal DependencyPropertyChangedEventArgs(object oldValue, object newValue)
         {
-            this.property = property;
             this.oldValue = oldValue;
             this.newValue = newValue;
         }
 
-        public DependencyProperty Property { get { return property; } }
         public object OldValue { get { return oldValue; } }
         public object NewValue { get { return newValue; } }
     }
@@ -110,7 +107,7 @@ namespace System.Windows
             object oldValue = GetValue(dp);
             values[dp] = value;
             if (dp.ChangedCallback != null && !Equals(oldValue, value))
-                dp.ChangedCallback(this, new DependencyPropertyChangedEventArgs(dp, oldValue, value));
+                dp.ChangedCallback(this, new DependencyPropertyChangedEventArgs(oldValue, value));
         }
 
         public object ReadLocalValue(DependencyProperty dp)

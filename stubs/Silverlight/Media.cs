@@ -1,7 +1,6 @@
 // Stand-in for the Silverlight runtime: render transforms, hit testing and storyboards.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Windows.Markup;
 
 namespace System.Windows.Media
 {
@@ -78,7 +77,6 @@ namespace System.Windows.Media
     /// <summary>
     /// Applies its children in order.
     /// </summary>
-    [ContentProperty("Children")]
     public sealed class TransformGroup : Transform
     {
         private Collection<Transform> children = new Collection<Transform>();
