@@ -40,13 +40,24 @@ namespace SilverlightHost
                 Plugin.Output = output;
                 Plugin.SetSize(double.Parse(size[0], CultureInfo.InvariantCulture), double.Parse(size[1], CultureInfo.InvariantCulture));
                 Plugin.Start(application, source);
-                string line;
-                while ((line = input.ReadLine()) != null)
+                // The UI thread runs each input line as queued work, and between lines what else
+                // comes (a download's completion), as the browser's does.
+                Thread reader = new Thread(delegate ()
                 {
-                    Handle(line, output);
-                    Plugin.Run();
+                    string line;
+                    while ((line = input.ReadLine()) != null)
+                    {
+                        string next = line;
+                        Deployment.Current.Dispatcher.BeginInvoke(delegate { Handle(next, output); });
+                    }
+                });
+                reader.IsBackground = true;
+                reader.Start();
+                do
+                {
+                    Plugin.WaitIdle(1000);
                 }
-                Plugin.WaitIdle(1000);
+                while (reader.IsAlive);
                 Plugin.Stop();
             }
             finally
