@@ -172,12 +172,12 @@ namespace Silverlight.Hosting
                 List<UIElement> left = pointerOver.Except(over).ToList();
                 List<UIElement> entered = over.Except(pointerOver).ToList();
                 pointerOver = over;
-                foreach (UIElement element in left)
-                    element.OnMouseLeave(new MouseEventArgs(point));
-                foreach (UIElement element in entered)
-                    element.OnMouseEnter(new MouseEventArgs(point));
                 MouseEventArgs e = new MouseEventArgs(point);
-                foreach (UIElement element in UIElement.Route(Target(point)))
+                foreach (UIElement element in left)
+                    element.OnMouseLeave(e);
+                foreach (UIElement element in entered)
+                    element.OnMouseEnter(e);
+                foreach (UIElement element in over)
                     element.OnMouseMove(e);
             });
         }
@@ -234,8 +234,9 @@ namespace Silverlight.Hosting
             if (!string.IsNullOrEmpty(frameworkElement.Name))
                 line.Append(" #" + frameworkElement.Name);
             Size layoutSize = frameworkElement.LayoutSize;
-            Point from = frameworkElement.ToPage.Transform(new Point(0, 0));
-            Point to = frameworkElement.ToPage.Transform(new Point(layoutSize.Width, layoutSize.Height));
+            Matrix toPage = frameworkElement.ToPage;
+            Point from = toPage.Transform(new Point(0, 0));
+            Point to = toPage.Transform(new Point(layoutSize.Width, layoutSize.Height));
             line.AppendFormat(CultureInfo.InvariantCulture, " {0:0.##},{1:0.##} {2:0.##}x{3:0.##}",
                               Math.Min(from.X, to.X), Math.Min(from.Y, to.Y), Math.Abs(to.X - from.X), Math.Abs(to.Y - from.Y));
             if (element.ReadLocalValue(Canvas.ZIndexProperty) != DependencyProperty.UnsetValue)
