@@ -206,11 +206,14 @@ namespace DragDropManager
 
         private void InitMouseForDragging()
         {
-            mouseCaptured = true;
-            // The drag flag is set before capture, so a failed capture throws with the flag
-            // already set.
+            // A failed capture puts the element back as a cancel does and throws with the drag
+            // flag still clear.
             if (!DragAndDropElement.CaptureMouse())
+            {
+                CancelDragOperation();
                 throw new InvalidOperationException("Mouse could not be captured");
+            }
+            mouseCaptured = true;
             DragAndDropElement.Cursor = Cursors.Hand;
         }
 

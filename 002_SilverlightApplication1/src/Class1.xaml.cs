@@ -35,6 +35,8 @@ namespace SilverlightApplication1
             StreamResourceInfo dll = Application.GetResourceStream(xapSri, new Uri("SilverlightApplication1.dll", UriKind.Relative));
             AssemblyPart ap=new AssemblyPart();
             Assembly ass=ap.Load(dll.Stream);
+            dll.Stream.Close();
+            e.Result.Close();
             // Needs a type SilverlightApplication1.MainPage deriving from UserControl; otherwise
             // obj stays null.
             UserControl obj = ass.CreateInstance("SilverlightApplication1.MainPage")as UserControl;
