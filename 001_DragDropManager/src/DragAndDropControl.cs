@@ -166,20 +166,12 @@ namespace DragDropManager
         /// </summary>
         public virtual void ChangeVisualState()
         {
-            bool? b;
-
-            b = (IsEnabled == false);
-            if (b.Value)
+            if (!IsEnabled)
                 VisualStateManager.GoToState(this, States_Disabled, true);
             else
-                if (IsEnabled == true)
-                    VisualStateManager.GoToState(this, States_Normal, true);
-            b = (IsEnabled == false || mouseOver == false);
-            if (!b.Value)
-            {
+                VisualStateManager.GoToState(this, States_Normal, true);
+            if (IsEnabled && mouseOver)
                 VisualStateManager.GoToState(this, States_MouseOver, true);
-                return;
-            }
         }
 
         #endregion
