@@ -192,8 +192,7 @@ namespace DragDropManager
         {
             Panel highestPanel = DragAndDropElement.GetFirstParentPanel();
             MoveDragDropElementToPanel(highestPanel);
-            Transform transforms = CombineTransformations(e.GetPosition(highestPanel), null, 1, 1);
-            DragAndDropElement.RenderTransform = transforms;
+            DragAndDropElement.RenderTransform = CombineTransformations(e.GetPosition(highestPanel), null, 1, 1);
         }
 
         private void MoveDragDropElementToPanel(Panel highestPanel)
@@ -277,8 +276,7 @@ namespace DragDropManager
             CallIDropSurface_OnDragMouseOver(dropTarget);
             CallEvent_Dragging(dropTarget);
 
-            Transform transform = CombineTranslateAndScalingTransformsDuringDragging(e, dropTarget);
-            DragAndDropElement.RenderTransform = transform;
+            DragAndDropElement.RenderTransform = CombineTranslateAndScalingTransformsDuringDragging(e, dropTarget);
 
             CallTargetLeaveAndEnterEvents(sortedDropTargets);
         }   
@@ -340,8 +338,7 @@ namespace DragDropManager
             double diffZoomFactorX = 1d, diffZoomFactorY = 1d; 
             ScaleTransform scaleTransform = null;
             CalcScalingTransformsDuringDragging(dropTarget, ref diffZoomFactorX, ref diffZoomFactorY, ref scaleTransform);
-            Transform transforms = CombineTransformations(newPositionRelativeToTarget, scaleTransform, diffZoomFactorX, diffZoomFactorY);
-            return transforms;
+            return CombineTransformations(newPositionRelativeToTarget, scaleTransform, diffZoomFactorX, diffZoomFactorY);
         }
 
         private void CalcScalingTransformsDuringDragging(Panel dropTarget, ref double dropTargetScaleX, ref double dropTargetScaleY, ref ScaleTransform scaleTransform)
@@ -392,15 +389,13 @@ namespace DragDropManager
 
         private ScaleTransform ZoomableScalingTransform(double diffZoomFactorX, double diffZoomFactorY)
         {
-            ScaleTransform scaleTransform = new ScaleTransform
+            return new ScaleTransform
             {
                 ScaleX = diffZoomFactorX,
                 ScaleY = diffZoomFactorY,
                 CenterX = DragAndDropElement.Width / 2 / diffZoomFactorX,
                 CenterY = DragAndDropElement.Height / 2 / diffZoomFactorY, 
             };
-
-            return scaleTransform;
         }
 
         private Transform CombineTransformations(Point newPositionRelativeToTarget, ScaleTransform additionalScaleTransform, double diffZoomFactorX, double diffZoomFactorY)
@@ -469,8 +464,7 @@ namespace DragDropManager
                     {
                         // The new transform is computed after the element joins the target, so the
                         // zoom difference is taken from the target as its own parent.
-                        Transform transform = CombineTransformationsForDrop(e, dropTarget);
-                        DragAndDropElement.RenderTransform = transform;
+                        DragAndDropElement.RenderTransform = CombineTransformationsForDrop(e, dropTarget);
                     }
 
                     // Once an element has landed on an allowed surface, a later cancelled drag
@@ -500,8 +494,7 @@ namespace DragDropManager
         {
             double diffZoomFactor = ZoomAbleSurfaceExtensions.GetDiffZoomFactorBy2Panels(CurrentSurfaceParent, dropTarget);
             Point newPositionRelativeToTarget = e.GetPosition(dropTarget);
-            Transform transform = CombineTransformations(newPositionRelativeToTarget, null, diffZoomFactor, diffZoomFactor);
-            return transform;
+            return CombineTransformations(newPositionRelativeToTarget, null, diffZoomFactor, diffZoomFactor);
         }
 
         private void CleanAfterDragDropEnded()

@@ -19,8 +19,7 @@ namespace SilverlightApplication1
                 ms.Seek(0, System.IO.SeekOrigin.Begin);
 
                 var reader = new System.IO.StreamReader(ms);
-                string text = reader.ReadToEnd();
-                return text;
+                return reader.ReadToEnd();
             }
         }
         /// <summary>
@@ -34,8 +33,7 @@ namespace SilverlightApplication1
             
             {
                 var serializer = new DataContractJsonSerializer(typeof(T));    
-                T result = (T)serializer.ReadObject(ms);
-                return result;
+                return (T)serializer.ReadObject(ms);
             }
         }
     }

@@ -23,8 +23,7 @@ namespace DragDropManager.InternalHelpers
 
             // Example: a parent zoom of 2 and a target zoom of 0.5 give 0.25. A parent zoom of 0
             // gives infinity or NaN, not an exception.
-            double diff = targetZoom / parentZoom;
-            return diff;
+            return targetZoom / parentZoom;
         }
     }
 }
