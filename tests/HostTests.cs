@@ -47,7 +47,7 @@ namespace Tests
             string output = Run(FolderWithApplicationAs("SilverlightApplication1.xap"), "SilverlightApplication1.xap", "down 400 300\nup 400 300\n");
             Assert.Contains("\nGET /test.xap 404\n", output);
             string script = Assert.Single(output.Split('\n'), line => line.StartsWith("script:"));
-            Assert.Matches(@"^script: throw new Error\(""Unhandled Error in Silverlight Application The remote server returned an error: \(404\) Not Found\.   at SilverlightApplication1\.Class1\.xapLoad_OpenReadCompleted[^""]*(\\n   at [^""]+)+""\);$", script);
+            Assert.Matches(@"^script: throw new Error\(""Unhandled Error in Silverlight Application The remote server returned an error: \(404\) Not Found\.   at SilverlightApplication1\.XapLoader\.xapLoad_OpenReadCompleted[^""]*(\\n   at [^""]+)+""\);$", script);
         }
 
         [Fact]

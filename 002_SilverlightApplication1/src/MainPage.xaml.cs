@@ -28,7 +28,7 @@ namespace SilverlightApplication1
 
         private void go(object sender, RoutedEventArgs e)
         {
-            Class1.loadXap("test.xap", UriKind.Relative);
+            XapLoader.loadXap("test.xap", UriKind.Relative);
         }
     }
 }

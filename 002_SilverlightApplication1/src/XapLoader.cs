@@ -9,7 +9,7 @@ using System.Windows.Resources;
 
 namespace SilverlightApplication1     
 {
-    public class Class1
+    public class XapLoader
     {
         /// <summary>
         /// Starts the download and returns at once; loading happens in the completion handler.
