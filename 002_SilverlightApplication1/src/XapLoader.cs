@@ -14,19 +14,18 @@ namespace SilverlightApplication1
         /// <summary>
         /// Starts the download and returns at once; loading happens in the completion handler.
         /// </summary>
-        public static void loadXap(string Address,UriKind u)
+        public static void loadXap(string Address,UriKind uriKind)
         {
             WebClient mClient = new WebClient();
             mClient.BaseAddress = Application.Current.Host.Source.AbsoluteUri;
             mClient.OpenReadCompleted+=new OpenReadCompletedEventHandler(xapLoad_OpenReadCompleted);
-            mClient.OpenReadAsync(new System.Uri(Address, u));
+            mClient.OpenReadAsync(new System.Uri(Address, uriKind));
 
         }
 
         
         private static void xapLoad_OpenReadCompleted(object sender, OpenReadCompletedEventArgs e)
         {
-            WebClient o = (WebClient)sender;
             // Download errors are rethrown on the completion callback, not in the loadXap caller.
             if (e.Error != null) throw e.Error;
                 
